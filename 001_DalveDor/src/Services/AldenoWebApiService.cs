@@ -1,7 +1,6 @@
 using DalveDor.Contracts;
 using DalveDor.Models;
 using Newtonsoft.Json;
-using Xamarin.Essentials;
 
 namespace DalveDor.Services
 {
@@ -11,7 +10,7 @@ namespace DalveDor.Services
     public class AldenoWebApiService : IAldenoWebApiService
     {
         protected readonly IEmailService _emailService;
-        const string url = "https://api.zenvano-backend.example/api/Zenvano/";
+        static readonly string url = Environment.GetEnvironmentVariable("ALDENO_WEBAPI_URL") ?? "https://api.zenvano-backend.example/api/Zenvano/";
 
         /// <summary>
         /// Constructor del Web Api de Aldeno

@@ -40,7 +40,7 @@ namespace DalveDor.Services
                 System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
                 // Port 587 with EnableSsl set below uses STARTTLS, which this server requires for
                 // authenticated sending.
-                SmtpClient smpts = new SmtpClient("smtp.gmail.com")
+                SmtpClient smpts = new SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com")
                 {
                     // Nuestro servidor SMTP de GMAIL
                     Port = 587

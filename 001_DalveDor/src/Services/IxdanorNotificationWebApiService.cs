@@ -19,7 +19,7 @@ namespace DalveDor.Services
         /// <summary>
         /// Endpoint paths are appended directly, so this base must keep its trailing slash.
         /// </summary>
-        string ixdanorNotificationHubUrl = "https://notifications.zenvano-backend.example/";
+        string ixdanorNotificationHubUrl = Environment.GetEnvironmentVariable("IXDANOR_NOTIFICATION_HUB_URL") ?? "https://notifications.zenvano-backend.example/";
         public IxdanorNotificationWebApiService(IEmailService emailService)
         {
             _emailService = emailService;
