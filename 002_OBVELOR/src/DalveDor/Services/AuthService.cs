@@ -13,7 +13,7 @@ namespace DalveDor.Services
     {
         private readonly IAldenoWebApiService _aldenoWebApiService;
         private readonly IAlertDialogService _alertDialogService;
-        const string secretkey = "YOUR_SECRET_KEY";
+        internal const string secretkey = "YOUR_SECRET_KEY";
 
         public AuthService(IAldenoWebApiService aldenoWebApiService, IAlertDialogService alertDialogService)
         {

@@ -34,7 +34,7 @@ namespace OBVELOR.Platforms.Android.AndroidServices {
             try {
                 using (var webClient = new HttpClient()) {
                     var url =
-                        @"http://notifications.example/api/"
+                        (Environment.GetEnvironmentVariable("REGISTER_PUSH_NOTIFICATIONS_URL") ?? @"http://notifications.example/api/")
                         + "Registration/Unregister?registrationId="
                         + registrationId;
 
