@@ -210,7 +210,7 @@ public sealed class Phone
             }
 
             var waiting = _alert != null || (_pendingOperations == 0 && Volatile.Read(ref _httpInFlight) == 0);
-            if (waiting && idle.ElapsedMilliseconds >= 60)
+            if ((waiting && idle.ElapsedMilliseconds >= 60) || idle.Elapsed > TimeSpan.FromSeconds(30))
                 break;
         }
 

@@ -34,11 +34,9 @@ public partial class LoginViewModel : ObservableObject
     [RelayCommand]
     private async Task Login()
     {
-        var datosValidos = await _authService.ValidarUsuarioYPassword(Usuario.Username, Usuario.Password);
-        if (datosValidos != true)
-            return;
-
-        var usuarioApi = await _authService.AutenticarUsuario(Usuario.Username, Usuario.Password, false);
+        var usuarioApi = await _authService.ValidarUsuarioYPassword(Usuario.Username, Usuario.Password) == true
+            ? await _authService.AutenticarUsuario(Usuario.Username, Usuario.Password, false)
+            : null;
         await Entrar(usuarioApi);
     }
 
