@@ -130,18 +130,20 @@ public class AppTests
         phone.Do("tap ¿Olvidaste la contraseña?");
         Assert.IsType<RecuperarPassword>(phone.CurrentPage);
 
-        phone.Do("type Email nadie@example.org");
-        phone.Do("type NIF 00000000T");
-        phone.Do("tap Enviar");
-        Assert.Contains("StatusCode: 404", phone.Alert?.Message);
-        phone.Do("ok");
+        string? Send(string email, string nif)
+        {
+            phone.Do($"type Email {email}");
+            phone.Do($"type NIF {nif}");
+            phone.Do("tap Enviar");
+            var message = phone.Alert?.Message;
+            phone.Do("ok");
+            return message;
+        }
+
+        Assert.Contains("StatusCode: 404", Send("nadie@example.org", "00000000T"));
         Assert.IsType<RecuperarPassword>(phone.CurrentPage);
 
-        phone.Do("type Email ana.lopez@example.org");
-        phone.Do("type NIF 12345678Z");
-        phone.Do("tap Enviar");
-        Assert.Equal("Se ha enviado un e-mail para recuperar la contraseña", phone.Alert?.Message);
-        phone.Do("ok");
+        Assert.Equal("Se ha enviado un e-mail para recuperar la contraseña", Send("ana.lopez@example.org", "12345678Z"));
         Assert.IsType<LoginView>(phone.CurrentPage);
     }
 
