@@ -62,9 +62,9 @@ public sealed class Phone
 
     public App.NotificationManager NotificationManager { get; } = new();
 
-    public Page? CurrentPage => Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page is Shell shell
-        ? shell.CurrentPage
-        : Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page;
+    public Page? CurrentPage => WindowPage is Shell shell ? shell.CurrentPage : WindowPage;
+
+    private static Page? WindowPage => Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page;
 
     public AlertArguments? Alert => _alert?.Arguments;
 
@@ -256,7 +256,7 @@ public sealed class Phone
         if (_alert != null)
             Answer(false);
         else
-            Microsoft.Maui.Controls.Application.Current!.Windows[0].Page!.SendBackButtonPressed();
+            WindowPage!.SendBackButtonPressed();
     }
 
     /// <summary>A Firebase message reaches the app's messaging service: "title | body | key=value ...".</summary>
