@@ -126,6 +126,7 @@ public class MainActivity : MauiAppCompatActivity, global::Android.Gms.Tasks.IOn
                 FirebaseMessaging.Instance.GetToken().AddOnSuccessListener(this);
             }
             CreateNotificationChannel();
+            ProcessNotificationsAction(Intent);
         }
         catch (Exception)
         {

@@ -189,6 +189,9 @@ namespace Android.App
 
     public class Activity : ContextWrapper
     {
+        /// <summary>The intent that started the activity.</summary>
+        public Intent? Intent { get; set; }
+
         protected virtual void OnCreate(Android.OS.Bundle? savedInstanceState)
         {
         }
@@ -248,22 +251,54 @@ namespace Android.App
     public enum PendingIntentFlags
     {
         OneShot = 0x40000000,
+        UpdateCurrent = 0x8000000,
         Immutable = 0x4000000,
     }
 
     public class PendingIntent : Java.Lang.Object
     {
-        private PendingIntent(Intent intent, PendingIntentFlags flags)
+        private readonly (int, Type) _key;
+        private bool _canceled;
+
+        private PendingIntent((int, Type) key, Intent intent, PendingIntentFlags flags)
         {
+            _key = key;
             Intent = intent;
             Flags = flags;
         }
 
-        internal Intent Intent { get; }
+        internal Intent Intent { get; private set; }
         internal PendingIntentFlags Flags { get; }
-        internal bool Sent { get; set; }
 
-        public static PendingIntent GetActivity(Context? context, int requestCode, Intent intent, PendingIntentFlags flags) =>
-            new(intent, flags);
+        /// <summary>
+        /// As on Android: the phone keeps one pending intent a request code and activity (extras
+        /// don't tell intents apart) and hands it back, with the new extras only on UpdateCurrent.
+        /// </summary>
+        public static PendingIntent GetActivity(Context? context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            var key = (requestCode, intent.Component);
+            if (Phone.Current.PendingIntents.TryGetValue(key, out var pending))
+            {
+                if (flags.HasFlag(PendingIntentFlags.UpdateCurrent))
+                    pending.Intent = intent;
+                return pending;
+            }
+
+            return Phone.Current.PendingIntents[key] = new PendingIntent(key, intent, flags);
+        }
+
+        /// <summary>The intent to start, or null once a OneShot pending intent has been sent.</summary>
+        internal Intent? Send()
+        {
+            if (_canceled)
+                return null;
+            if (Flags.HasFlag(PendingIntentFlags.OneShot))
+            {
+                _canceled = true;
+                Phone.Current.PendingIntents.Remove(_key);
+            }
+
+            return Intent;
+        }
     }
 }

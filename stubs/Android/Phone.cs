@@ -1,7 +1,8 @@
 // Stand-in for the Android device: the phone that starts the app (MainApplication, then
 // MainActivity), runs its main thread, keeps its secure storage, preferences, Firebase token and
 // notifications, and shows the screen as text. Its commands, one a line: type <placeholder> <text>,
-// check, tap <text>, ok, cancel, back, push <title> | <body> | key=value ..., open, newtoken, quit.
+// check, tap <text>, ok, cancel, back, push <title> | <body> | key=value ..., open, newtoken,
+// close (the app's process ends; the phone's notifications stay), quit.
 // Settings: DEVICE_DATA_DIR (its data folder), DEVICE_GOOGLE_ACCOUNT ("email|Full Name").
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -62,6 +63,8 @@ public sealed class Phone
 
     public App.NotificationManager NotificationManager { get; } = new();
 
+    internal Dictionary<(int, Type), App.PendingIntent> PendingIntents { get; } = new();
+
     public Page? CurrentPage => WindowPage is Shell shell ? shell.CurrentPage : WindowPage;
 
     private static Page? WindowPage => Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page;
@@ -87,13 +90,31 @@ public sealed class Phone
         _looper = new Looper(this);
         SynchronizationContext.SetSynchronizationContext(_looper);
         ListenToHttp();
-        RunOnMainThread(() =>
-        {
-            Application = new MainApplication(IntPtr.Zero, Runtime.JniHandleOwnership.DoNotTransfer);
-            Application.OnCreate();
-            _activity = new MainActivity();
-            _activity.Create(null);
-        });
+        RunOnMainThread(() => Launch(null));
+    }
+
+    /// <summary>Starts the launcher activity with an intent, and first the app's process if it has ended.</summary>
+    private void Launch(Content.Intent? intent)
+    {
+        if (Application is null)
+            StartProcess();
+        _activity = new MainActivity { Intent = intent };
+        _activity.Create(null);
+    }
+
+    private void StartProcess()
+    {
+        Application = new MainApplication(IntPtr.Zero, Runtime.JniHandleOwnership.DoNotTransfer);
+        Application.OnCreate();
+    }
+
+    private void Close()
+    {
+        _activity = null;
+        _messagingService = null;
+        _alert = null;
+        Application = null!;
+        Microsoft.Maui.Controls.Application.Current = null;
     }
 
     /// <summary>Runs one command, waits until its work has finished, then shows the screen.</summary>
@@ -115,6 +136,7 @@ public sealed class Phone
                 case "push": Push(rest); break;
                 case "open": Open(); break;
                 case "newtoken": NewToken(); break;
+                case "close": Close(); break;
                 default: _screen.WriteLine($"? unknown command: {command}"); break;
             }
         });
@@ -128,6 +150,10 @@ public sealed class Phone
         {
             text.WriteLine($"== {page.GetType().Name}{(string.IsNullOrEmpty(page.Title) ? "" : ": " + page.Title)} ==");
             Render(page, text);
+        }
+        else
+        {
+            text.WriteLine("== (the app is not open) ==");
         }
 
         if (_alert is { } alert)
@@ -269,7 +295,7 @@ public sealed class Phone
         MessagingService.OnMessageReceived(new RemoteMessage(notification, data));
     }
 
-    /// <summary>Taps the newest notification: its pending intent reaches the running activity.</summary>
+    /// <summary>Taps the newest notification: its pending intent reaches the running activity, or starts one.</summary>
     private void Open()
     {
         if (!_shade.TryGetValue(_newestNotification, out var notification))
@@ -280,11 +306,12 @@ public sealed class Phone
 
         if (notification.AutoCancel)
             _shade.Remove(_newestNotification);
-        if (notification.ContentIntent is not { } pending
-            || (pending.Sent && pending.Flags.HasFlag(App.PendingIntentFlags.OneShot)))
+        if (notification.ContentIntent?.Send() is not { } intent)
             return;
-        pending.Sent = true;
-        _activity!.NewIntent(pending.Intent);
+        if (_activity is null)
+            Launch(intent);
+        else
+            _activity.NewIntent(intent);
     }
 
     private void NewToken()
@@ -294,7 +321,16 @@ public sealed class Phone
         MessagingService.OnNewToken(token);
     }
 
-    private FirebaseMessagingService MessagingService => _messagingService ??= new PushNotificationFirebaseMessagingService();
+    /// <summary>Firebase starts the app's process, if it has ended, to hand it a message or token.</summary>
+    private FirebaseMessagingService MessagingService
+    {
+        get
+        {
+            if (Application is null)
+                StartProcess();
+            return _messagingService ??= new PushNotificationFirebaseMessagingService();
+        }
+    }
 
     private static string NewFirebaseToken() => Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('=').Replace('/', '_').Replace('+', '-') + ":APA91b" + Guid.NewGuid().ToString("N");
 

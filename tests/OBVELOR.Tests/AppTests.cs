@@ -172,8 +172,14 @@ public class AppTests
         phone.Do("open");
         Assert.IsType<LoginView>(phone.CurrentPage);
 
+        phone.Do("push Aviso | Hay un documento | action=https://example.org/doc/6");
         phone.Do("push Aviso | Hay un documento | action=https://example.org/doc/7");
         phone.Do("open");
         Assert.Equal("https://example.org/doc/7", Assert.IsType<RedirectView>(phone.CurrentPage).Url);
+
+        phone.Do("push Aviso | Hay otro documento | action=https://example.org/doc/8");
+        phone.Do("close");
+        phone.Do("open");
+        Assert.Equal("https://example.org/doc/8", Assert.IsType<RedirectView>(phone.CurrentPage).Url);
     }
 }

@@ -76,12 +76,12 @@ public class PushNotificationFirebaseMessagingService : FirebaseMessagingService
             }
 
             // Android 12 and later require a mutability flag. OneShot lets the intent be sent only
-            // once.
+            // once; UpdateCurrent gives a pending intent not yet sent this message's data.
             var pendingIntent = PendingIntent.GetActivity(
                 this,
                 MainActivity.NotificationID,
                 intent,
-                PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+                PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable);
 
             // On Android 8 and later the channel's importance applies and PriorityMax affects only
             // older versions. The channel must exist there or nothing is shown.
