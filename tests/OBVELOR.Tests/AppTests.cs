@@ -140,7 +140,7 @@ public class AppTests
             return message;
         }
 
-        Assert.Contains("StatusCode: 404", Send("nadie@example.org", "00000000T"));
+        Assert.Equal("No hay ningún usuario con ese e-mail y NIF", Send("nadie@example.org", "00000000T"));
         Assert.IsType<RecuperarPassword>(phone.CurrentPage);
 
         Assert.Equal("Se ha enviado un e-mail para recuperar la contraseña", Send("ana.lopez@example.org", "12345678Z"));

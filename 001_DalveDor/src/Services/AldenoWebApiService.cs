@@ -164,21 +164,20 @@ namespace DalveDor.Services
                     // until the request ends.
                     HttpResponseMessage resultado = httcliente.GetAsync(urlrecuerdaContrasena).Result;
                     // The body is parsed as a JSON string before the status is checked; a body
-                    // that is not a JSON string throws and ends in false.
+                    // that is not a JSON string throws and ends in false with the exception's message.
                     string respuesta = JsonConvert.DeserializeObject<string>(resultado.Content.ReadAsStringAsync().Result);
                     if (resultado.IsSuccessStatusCode)
                         return true;
 
-                    // On a non-success status the caller receives the response description,
-                    // including the status code.
-                    mensajeError = resultado.ToString();
+                    // On a non-success status the caller receives the server's message.
+                    mensajeError = respuesta;
                 }
 
                 return false;
             }
             catch (Exception ex)
             {
-                var error = ex.Message;
+                mensajeError = ex.Message;
                 return false;
             }
         }

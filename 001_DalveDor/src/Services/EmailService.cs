@@ -37,10 +37,10 @@ namespace DalveDor.Services
         {
             try
             {
-                System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
+                using System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
                 // Port 587 with EnableSsl set below uses STARTTLS, which this server requires for
                 // authenticated sending.
-                SmtpClient smpts = new SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com")
+                using SmtpClient smpts = new SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com")
                 {
                     // Nuestro servidor SMTP de GMAIL
                     Port = 587

@@ -140,9 +140,9 @@ namespace DalveDor.Services
                 {
                     httpClient.DefaultRequestHeaders.Add("TokenAuth", TokenAuth);
 
-                    // The tag is not escaped, and the HTTP status is ignored; only exceptions
+                    // The tag is escaped; the HTTP status is ignored, and only exceptions
                     // produce false.
-                    string urlUnregister = ixdanorNotificationHubUrl + "Registration/UnregisterByTag?tag=" + tag;
+                    string urlUnregister = ixdanorNotificationHubUrl + "Registration/UnregisterByTag?tag=" + Uri.EscapeDataString(tag);
                     var resultado = httpClient.GetAsync(urlUnregister).Result;
                 }
 

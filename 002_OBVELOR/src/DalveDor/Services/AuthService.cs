@@ -63,15 +63,15 @@ namespace DalveDor.Services
                     usuarioWebApiModel = await _aldenoWebApiService.LogearseSinPassword(usuario);
                 }
                 
-                await SecureStorage.Default.SetAsync("usuario", usuario);
-                await SecureStorage.Default.SetAsync("password", password);
-
                 var validacionDespuesDeAutenticacion = await ValidarDespuesDeAutenticarUsuario(usuarioWebApiModel);
 
                 if (!validacionDespuesDeAutenticacion)
                 {
                     return null;
                 }
+
+                await SecureStorage.Default.SetAsync("usuario", usuario);
+                await SecureStorage.Default.SetAsync("password", password);
 
                 return usuarioWebApiModel;
             }
