@@ -2,7 +2,7 @@ using OBVELOR.Platforms.Android.Contracts;
 using OBVELOR.Views;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using Android.AdServices.Appsetsearch;
+using Android.AdServices.AppSetIds;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace OBVELOR

@@ -137,7 +137,7 @@ namespace Android.Net.Http
 {
 }
 
-namespace Android.AdServices.Appsetsearch
+namespace Android.AdServices.AppSetIds
 {
 }
 
