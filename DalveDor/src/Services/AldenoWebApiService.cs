@@ -43,15 +43,15 @@ namespace DalveDor.Services
                 if (string.IsNullOrWhiteSpace(secretkey))
                     return false;
 
-                using (HttpClient httclient = new HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
                     // Only the secret key header is sent to the authorize endpoint.
-                    httclient.DefaultRequestHeaders.Clear();
-                    httclient.DefaultRequestHeaders.Add("secretkey", secretkey);
+                    httpClient.DefaultRequestHeaders.Clear();
+                    httpClient.DefaultRequestHeaders.Add("secretkey", secretkey);
 
                     string urlAuthorize = url + "authorize";
                     // The whole response body is kept as the token, with no parsing.
-                    this.TokenAuth = await httclient.GetStringAsync(urlAuthorize);
+                    this.TokenAuth = await httpClient.GetStringAsync(urlAuthorize);
 
                 }
 
@@ -82,27 +82,26 @@ namespace DalveDor.Services
                 if (string.IsNullOrWhiteSpace(this.TokenAuth))
                     return null;
 
-                using (HttpClient httcliente = new HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
                     // Permitimos el paso de los datos de autenticacion al WEBAPI y con el tk valido
-                    httcliente.DefaultRequestHeaders.Clear();
+                    httpClient.DefaultRequestHeaders.Clear();
                     // Credentials travel as request headers on a GET, not in a body.
-                    httcliente.DefaultRequestHeaders.Add("username", username);
-                    httcliente.DefaultRequestHeaders.Add("password", password);
-                    httcliente.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
+                    httpClient.DefaultRequestHeaders.Add("username", username);
+                    httpClient.DefaultRequestHeaders.Add("password", password);
+                    httpClient.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
 
                     string urlValidaUsuario = url + "ValidaUsuario";
                     // SOLO si estamos pasando el tk Valido para la autenticacion de datos.
-                    var usuarioSistema = await httcliente.GetStringAsync(urlValidaUsuario);
+                    var usuarioSistema = await httpClient.GetStringAsync(urlValidaUsuario);
                     // A body of "null" deserializes to null, so callers get null for both
                     // rejection and errors.
                     return JsonConvert.DeserializeObject<UsuarioWebApiModel>(usuarioSistema);
                 }
             }
-            catch (Exception webex)
+            catch (Exception)
             {
                 // Unlike initialization, errors here are not emailed; the caller only sees null.
-                var error = webex.Message;
                 return null;
             }
         }
@@ -119,23 +118,22 @@ namespace DalveDor.Services
                 if (string.IsNullOrWhiteSpace(this.TokenAuth))
                     return null;
 
-                using (HttpClient httcliente = new HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    httcliente.DefaultRequestHeaders.Add("username", username);
+                    httpClient.DefaultRequestHeaders.Add("username", username);
                     // The app package name identifies to the server which app is asking for the
                     // password-less login.
-                    httcliente.DefaultRequestHeaders.Add("appLogin", AppInfo.PackageName);
-                    httcliente.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
+                    httpClient.DefaultRequestHeaders.Add("appLogin", AppInfo.PackageName);
+                    httpClient.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
 
                     string urlValidaUsuario = url + "LogearseSinPassword";
-                    var usuarioSistema = await httcliente.GetStringAsync(urlValidaUsuario);
+                    var usuarioSistema = await httpClient.GetStringAsync(urlValidaUsuario);
                     return JsonConvert.DeserializeObject<UsuarioWebApiModel>(usuarioSistema);
                 }
             }
-            catch (Exception webex)
+            catch (Exception)
             {
                 // Errors are swallowed and reported as null, without an email.
-                var error = webex.Message;
                 return null;
             }
         }
@@ -152,9 +150,9 @@ namespace DalveDor.Services
                 if (string.IsNullOrWhiteSpace(this.TokenAuth))
                     return false;
 
-                using (HttpClient httcliente = new HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    httcliente.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
+                    httpClient.DefaultRequestHeaders.Add("TokenAuth", this.TokenAuth);
 
                     // Null email or nif is sent as an empty value; both are escaped so characters
                     // like '&' or '+' cannot break the query.
@@ -162,7 +160,7 @@ namespace DalveDor.Services
 
                     // Blocks on .Result, so calling this from the UI thread holds that thread
                     // until the request ends.
-                    HttpResponseMessage resultado = httcliente.GetAsync(urlrecuerdaContrasena).Result;
+                    HttpResponseMessage resultado = httpClient.GetAsync(urlrecuerdaContrasena).Result;
                     // The body is parsed as a JSON string before the status is checked; a body
                     // that is not a JSON string throws and ends in false with the exception's message.
                     string respuesta = JsonConvert.DeserializeObject<string>(resultado.Content.ReadAsStringAsync().Result);

@@ -40,7 +40,7 @@ namespace DalveDor.Services
                 using System.Net.Mail.MailMessage mail = new System.Net.Mail.MailMessage();
                 // Port 587 with EnableSsl set below uses STARTTLS, which this server requires for
                 // authenticated sending.
-                using SmtpClient smpts = new SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com")
+                using SmtpClient smtp = new SmtpClient(Environment.GetEnvironmentVariable("SMTP_HOST") ?? "smtp.gmail.com")
                 {
                     // Nuestro servidor SMTP de GMAIL
                     Port = 587
@@ -56,15 +56,15 @@ namespace DalveDor.Services
 
                 // The login must match the From address, as the SMTP server checks the sender
                 // against the account.
-                smpts.Credentials = new NetworkCredential("app.errors@zenvano-mail.example", "<SMTP_PASSWORD>");
+                smtp.Credentials = new NetworkCredential("app.errors@zenvano-mail.example", "<SMTP_PASSWORD>");
 
-                smpts.EnableSsl = true;
+                smtp.EnableSsl = true;
 
-                smpts.DeliveryMethod = SmtpDeliveryMethod.Network;
+                smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
 
                 // Send is synchronous and blocks the calling thread until the server answers or
                 // the send fails.
-                smpts.Send(mail);
+                smtp.Send(mail);
 
                 return true;
             }

@@ -32,14 +32,13 @@ namespace DalveDor.Services
                 if (string.IsNullOrWhiteSpace(secretkey))
                     return false;
 
-                using (HttpClient httclient = new HttpClient())
+                using (HttpClient httpClient = new HttpClient())
                 {
-                    httclient.DefaultRequestHeaders.Add("secretkey", secretkey);
+                    httpClient.DefaultRequestHeaders.Add("secretkey", secretkey);
 
                     string urlAuthorize = ixdanorNotificationHubUrl + "Notification/authorize";
                     // Blocks on .Result; the whole response body becomes the token.
-                    string result = httclient.GetStringAsync(urlAuthorize).Result;
-                    this.TokenAuth = result;
+                    this.TokenAuth = httpClient.GetStringAsync(urlAuthorize).Result;
                 }
 
                 return true;
@@ -66,9 +65,7 @@ namespace DalveDor.Services
 
                 HttpResponseMessage response;
 
-                HttpClientHandler handler = new HttpClientHandler();
-
-                using (HttpClient httpClient = new HttpClient(handler))
+                using (HttpClient httpClient = new HttpClient())
                 {
                     // TokenAuth is not checked here; if Inicializa did not run, the header is sent
                     // with no value.
@@ -107,16 +104,14 @@ namespace DalveDor.Services
             try
             {
 
-                HttpClientHandler handler = new HttpClientHandler();
-
-                using (HttpClient httpClient = new HttpClient(handler))
+                using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("TokenAuth", TokenAuth);
 
                     // registrationId is appended without escaping, so reserved characters in it
                     // would change the query.
                     string urlUnregister = ixdanorNotificationHubUrl + "Registration/Unregister?registrationId=" + registrationId;
-                    var resultado = httpClient.GetAsync(urlUnregister).Result;
+                    _ = httpClient.GetAsync(urlUnregister).Result;
                 }
 
                 return true;
@@ -134,16 +129,14 @@ namespace DalveDor.Services
         {
             try
             {
-                HttpClientHandler handler = new HttpClientHandler();
-
-                using (HttpClient httpClient = new HttpClient(handler))
+                using (HttpClient httpClient = new HttpClient())
                 {
                     httpClient.DefaultRequestHeaders.Add("TokenAuth", TokenAuth);
 
                     // The tag is escaped; the HTTP status is ignored, and only exceptions
                     // produce false.
                     string urlUnregister = ixdanorNotificationHubUrl + "Registration/UnregisterByTag?tag=" + Uri.EscapeDataString(tag);
-                    var resultado = httpClient.GetAsync(urlUnregister).Result;
+                    _ = httpClient.GetAsync(urlUnregister).Result;
                 }
 
                 return true;
