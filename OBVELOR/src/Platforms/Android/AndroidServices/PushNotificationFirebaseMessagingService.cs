@@ -71,8 +71,7 @@ public class PushNotificationFirebaseMessagingService : FirebaseMessagingService
             // Every data pair becomes a string extra, so the opened activity gets the message
             // data.
             foreach (var key in data.Keys) {
-                var value = data[key];
-                intent.PutExtra(key, value);
+                intent.PutExtra(key, data[key]);
             }
 
             // Android 12 and later require a mutability flag. OneShot lets the intent be sent only

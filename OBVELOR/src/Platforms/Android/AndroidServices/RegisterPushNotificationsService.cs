@@ -32,13 +32,13 @@ namespace OBVELOR.Platforms.Android.AndroidServices {
         /// </summary>
         public bool UnregisterFromServer(string registrationId) {
             try {
-                using (var webClient = new HttpClient()) {
+                using (var httpClient = new HttpClient()) {
                     var url =
                         (Environment.GetEnvironmentVariable("REGISTER_PUSH_NOTIFICATIONS_URL") ?? @"http://notifications.example/api/")
                         + "Registration/Unregister?registrationId="
                         + registrationId;
 
-                    var response = webClient.GetAsync(url).Result;
+                    _ = httpClient.GetAsync(url).Result;
                 }
                 return true;
             } catch (Exception) {
@@ -53,8 +53,7 @@ namespace OBVELOR.Platforms.Android.AndroidServices {
         public string GetFcmRegistrationIdFromInstance() {
             try {
                 return FirebaseMessaging.Instance.GetToken().Result.ToString();
-            } catch (Exception ex) {
-                _ = ex.Message;
+            } catch (Exception) {
                 return string.Empty;
             }
         }
